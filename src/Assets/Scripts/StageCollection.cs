@@ -1,0 +1,6 @@
+using UnityEngine;
+using System.Collections;
+
+public class StageCollection : CollectionBase<Stage> {
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TutorialHazard : Hazard {
+	
+	public TutorialCheck CheckTrigger;
+	
+	public override void OnCollisionWithPlayer() {
+		base.OnCollisionWithPlayer();
+		CheckTrigger.HazardHit = true;
+	}
+}

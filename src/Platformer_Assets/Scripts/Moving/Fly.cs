@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Fly : Hazard
+{
+    public override void OnCollisionWithPlayer()
+    {
+        base.OnCollisionWithPlayer();
+
+        GetComponent<Animator>().SetTrigger("OnHit");
+    }
+}

@@ -1,0 +1,8 @@
+public class Purchase
+{
+    public string startTime;
+    public bool autoRenewing;
+    public int purchaseState;
+    public string purchaseTime;
+    public string productId;
+}
