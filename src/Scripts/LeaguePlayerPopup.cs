@@ -1,4 +1,4 @@
-using DidibodService;
+using static ObrarexService;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -240,7 +240,7 @@ public class MainMenu : MonoBehaviour
 		{
 			if (b)
 			{
-				DidibodService.GetGameVersion(s => 
+				ObrarexService.GetGameVersion(s => 
 				{
 					int version;
 					if (int.TryParse(s ,out version)

@@ -11,6 +11,7 @@ public interface IMission
     bool OneRound { get; }
     int Value { get; }
     int CurrentValue { get; }
+    MissionType Type { get; }
 }
 
 [Serializable]

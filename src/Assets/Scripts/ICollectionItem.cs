@@ -1,0 +1,5 @@
+// An item of a CollectionBase, found by its name
+public interface ICollectionItem
+{
+    string Name { get; set; }
+}

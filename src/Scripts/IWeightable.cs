@@ -1,0 +1,5 @@
+// Something Util.RandomWeightedChoice can pick by weight
+public interface IWeightable
+{
+    float GetWeight();
+}
