@@ -55,7 +55,7 @@ public class GameScene
             s.Tutorial = Add<TutorialWorld>("TutorialWorld");
             s.Tutorial.TutorialPanel = new GameObject("TutorialPanel");
             s.Tutorial.HeavenFade = s.Game.HeavenFade;
-            s.World = Add<World>("World", new GameObject("GameWorld").transform);
+            s.World = Add<World>("GameWorld");
             for (int i = 0; i < 3; i++) s.World.ChunkPrefabs.Add(new World.ChunkPrefabList { Prefabs = { Chunk() } });
             s.World.TorchPrefab = Prefab(Add<PickUp>("Torch").gameObject);
             s.World.TorchPrefab.GetComponent<PickUp>().Type = PickUpType.Torch;

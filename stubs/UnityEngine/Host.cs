@@ -43,6 +43,7 @@ namespace UnityEngine
             Resources.Cache.Clear();
             OpenedURLs.Clear();
             QuitCalled = false;
+            Input.acceleration = Vector3.zero;
         }
 
         public static void RegisterScene(string name, Action build) => _scenes[name] = build;
