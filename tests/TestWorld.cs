@@ -37,7 +37,7 @@ public abstract class TestWorld : IDisposable
         if (System.IO.Directory.Exists(DataPath)) System.IO.Directory.Delete(DataPath, true);
     }
 
-    protected static T Make<T>(string name = null, Transform parent = null) where T : Component
+    public static T Make<T>(string name = null, Transform parent = null) where T : Component
     {
         var go = new GameObject(name ?? typeof(T).Name);
         if (parent) go.transform.SetParent(parent);

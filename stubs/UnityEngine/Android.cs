@@ -21,7 +21,6 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) => Run(methodName, null, args);
         public T CallStatic<T>(string methodName, params object[] args) => Wrap<T>(Run(methodName, null, args));
         public void Call(string methodName, params object[] args) => Run(methodName, _obj, args);
-        public T Call<T>(string methodName, params object[] args) => Wrap<T>(Run(methodName, _obj, args));
 
         object Run(string name, object target, object[] args)
         {

@@ -6,17 +6,14 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
+    public enum HideFlags { HideAndDontSave = 61 }
 
     public class Object
     {
-        static int _ids;
-        readonly int _id = ++_ids;
         internal bool _destroyed;
         string _name = "";
         public virtual string name { get => _name; set => _name = value; }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => _id;
 
         internal static bool Dead(Object o) => (object)o == null || o._destroyed;
         public static implicit operator bool(Object o) => !Dead(o);
@@ -32,7 +29,6 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectsOfType(typeof(T)).FirstOrDefault();
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -48,7 +44,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => Host.Clone(original, null, false, default, default);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Host.Clone(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Host.Clone(original, parent, false, default, default);
     }
 
     public sealed class GameObject : Object
@@ -73,7 +68,6 @@ namespace UnityEngine
         }
 
         public Transform transform => _t;
-        public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => !_destroyed && _activeSelf && (_t._parent != null ? _t._parent.gameObject.activeInHierarchy : !_prefab);
 
@@ -134,11 +128,8 @@ namespace UnityEngine
         public Transform transform => _go._t;
         public override string name { get => _go.name; set => _go.name = value; }
         public T GetComponent<T>() => _go.GetComponent<T>();
-        public Component GetComponent(Type type) => _go.GetComponent(type);
-        public T[] GetComponents<T>() => _go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => _go.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -163,22 +154,14 @@ namespace UnityEngine
             Host.Step(c);
             return c;
         }
-        public void StopCoroutine(Coroutine routine) => Host.StopRoutines(c => c == routine);
-        public void StopCoroutine(IEnumerator routine) => Host.StopRoutines(c => c.routine == routine);
-        public void StopAllCoroutines() => Host.StopRoutines(c => c.owner == this);
 
         public void Invoke(string methodName, float time) => Host.Invokes.Add((this, methodName, Time._time + time));
-        public void CancelInvoke() => Host.Invokes.RemoveAll(i => i.mb == this);
-        public void CancelInvoke(string methodName) => Host.Invokes.RemoveAll(i => i.mb == this && i.name == methodName);
-        public bool IsInvoking() => Host.Invokes.Any(i => i.mb == this);
-        public bool IsInvoking(string methodName) => Host.Invokes.Any(i => i.mb == this && i.name == methodName);
 
         public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
         public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
     }
 
@@ -189,15 +172,11 @@ namespace UnityEngine
         internal Until kind;
         internal int frame;
         internal double until;
-        internal Coroutine waitOn;
-        internal AsyncOperation op;
         internal bool done;
     }
 
-    internal enum Until { Frame, Seconds, Realtime, EndOfFrame, Fixed, Routine, Operation }
+    internal enum Until { Frame, Seconds, EndOfFrame }
 
     public sealed class WaitForSeconds { internal float s; public WaitForSeconds(float seconds) { s = seconds; } }
-    public sealed class WaitForSecondsRealtime { internal float s; public WaitForSecondsRealtime(float time) { s = time; } }
     public sealed class WaitForEndOfFrame { }
-    public sealed class WaitForFixedUpdate { }
 }

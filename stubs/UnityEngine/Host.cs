@@ -24,7 +24,7 @@ namespace UnityEngine
         static readonly ConcurrentQueue<Action> _posted = new ConcurrentQueue<Action>();
         static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
         static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
-        static int _hold, _fixedSteps;
+        static int _hold;
         static double _fixedAcc;
         static bool _inFrame;
         static string _pendingScene;
@@ -63,7 +63,6 @@ namespace UnityEngine
             foreach (var mb in target.GetComponents<MonoBehaviour>()) if (mb._on) Send(mb, "OnTriggerEnter2D", other);
         }
         public static void PointerDown(GameObject target, Vector2 position) => Pointer<IPointerDownHandler>(target, position, (h, d) => h.OnPointerDown(d));
-        public static void PointerUp(GameObject target, Vector2 position) => Pointer<IPointerUpHandler>(target, position, (h, d) => h.OnPointerUp(d));
         public static void Click(GameObject target) => Pointer<IPointerClickHandler>(target, default, (h, d) => h.OnPointerClick(d));
         static void Pointer<T>(GameObject target, Vector2 position, Action<T, PointerEventData> call)
         {
@@ -85,10 +84,8 @@ namespace UnityEngine
                     RunStarts();
                     for (_fixedAcc += Time._dt; _fixedAcc >= Time.fixedDeltaTime - 1e-6; _fixedAcc -= Time.fixedDeltaTime)
                     {
-                        _fixedSteps++;
                         Time._inFixed = true;
                         Broadcast("FixedUpdate");
-                        RunRoutines(Until.Fixed);
                         Time._inFixed = false;
                     }
                     Broadcast("Update");
@@ -243,35 +240,21 @@ namespace UnityEngine
 
         internal static void Step(Coroutine c)
         {
-            while (!c.done)
+            if (c.done) return;
+            try
             {
-                object y;
-                try
-                {
-                    if (!c.routine.MoveNext()) { Finish(c); return; }
-                    y = c.routine.Current;
-                }
-                catch (Exception e) { Debug.LogException(e); Finish(c); return; }
-                c.frame = Time.frameCount;
-                c.kind = Until.Frame;
-                switch (y)
-                {
-                    case WaitForSeconds w: c.kind = Until.Seconds; c.until = Time._time + w.s; return;
-                    case WaitForSecondsRealtime r: c.kind = Until.Realtime; c.until = Time._unscaled + r.s; return;
-                    case WaitForEndOfFrame _: c.kind = Until.EndOfFrame; return;
-                    case WaitForFixedUpdate _: c.kind = Until.Fixed; c.until = _fixedSteps; return;
-                    case IEnumerator e: c.kind = Until.Routine; c.waitOn = c.owner.StartCoroutine(e); if (c.waitOn.done) continue; return;
-                    case Coroutine o: c.kind = Until.Routine; c.waitOn = o; if (o.done) continue; return;
-                    case AsyncOperation op: c.kind = Until.Operation; c.op = op; if (op.isDone) continue; return;
-                    default: return;
-                }
+                if (!c.routine.MoveNext()) { Finish(c); return; }
             }
+            catch (Exception e) { Debug.LogException(e); Finish(c); return; }
+            c.frame = Time.frameCount;
+            c.kind = Until.Frame;
+            if (c.routine.Current is WaitForSeconds w) { c.kind = Until.Seconds; c.until = Time._time + w.s; }
+            else if (c.routine.Current is WaitForEndOfFrame) c.kind = Until.EndOfFrame;
         }
         static void Finish(Coroutine c)
         {
             c.done = true;
             Routines.Remove(c);
-            foreach (var w in Routines.ToArray()) if (w.kind == Until.Routine && w.waitOn == c && !w.done) Step(w);
         }
         internal static void StopRoutines(Predicate<Coroutine> which)
         {
@@ -282,9 +265,8 @@ namespace UnityEngine
             foreach (var c in Routines.ToArray())
             {
                 if (c.done) continue;
-                bool due = phase != Until.Frame ? c.kind == phase && (phase == Until.EndOfFrame || _fixedSteps > c.until)
-                    : c.frame < Time.frameCount && (c.kind == Until.Frame || c.kind == Until.Seconds && Time._time + 1e-5 >= c.until
-                        || c.kind == Until.Realtime && Time._unscaled + 1e-5 >= c.until || c.kind == Until.Operation && c.op.isDone);
+                bool due = phase != Until.Frame ? c.kind == phase
+                    : c.frame < Time.frameCount && (c.kind == Until.Frame || c.kind == Until.Seconds && Time._time + 1e-5 >= c.until);
                 if (due) Step(c);
             }
         }

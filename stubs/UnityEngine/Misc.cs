@@ -12,7 +12,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime => 0.02f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time => (float)_time;
-        public static float unscaledTime => (float)_unscaled;
         public static float realtimeSinceStartup => (float)_unscaled;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
@@ -25,8 +24,8 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { WindowsEditor = 7, Android = 11, LinuxPlayer = 13 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { Android = 11, LinuxPlayer = 13 }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {

@@ -12,8 +12,6 @@ namespace UnityEngine
     {
         public List<string> Triggers = new List<string>();
         public Dictionary<string, bool> Bools = new Dictionary<string, bool>();
-        public Dictionary<string, float> Floats = new Dictionary<string, float>();
-        public Dictionary<string, int> Ints = new Dictionary<string, int>();
         public string State; // the last state given to Play
 
         // FNV-1a: the same name always gives the same hash
@@ -28,11 +26,8 @@ namespace UnityEngine
         }
 
         public void SetTrigger(string name) => Triggers.Add(name);
-        public void ResetTrigger(string name) => Triggers.Remove(name);
         public void SetBool(string name, bool value) => Bools[name] = value;
         public bool GetBool(string name) => Bools.TryGetValue(name, out var v) && v;
-        public void SetFloat(string name, float value) => Floats[name] = value;
-        public void SetInteger(string name, int value) => Ints[name] = value;
         public void Play(string stateName) => State = stateName;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -55,8 +50,6 @@ namespace UnityEngine
         public List<AudioClip> OneShots = new List<AudioClip>(); // what PlayOneShot was given
         public AudioClip clip { get; set; }
         public bool isPlaying { get; private set; }
-        public float volume { get; set; } = 1;
-        public bool loop { get; set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
         public void PlayOneShot(AudioClip clip) => OneShots.Add(clip);
@@ -72,16 +65,13 @@ namespace UnityEngine
     {
         static readonly Dictionary<int, Vector4> _globals = new Dictionary<int, Vector4>();
         Shader() { }
-        public static Shader Find(string name) => new Shader { name = name };
         public static int PropertyToID(string name) => Animator.StringToHash(name);
         public static void SetGlobalVector(int nameID, Vector4 value) => _globals[nameID] = value;
-        public static Vector4 GetGlobalVector(int nameID) => _globals.TryGetValue(nameID, out var v) ? v : default;
-        public static Vector4 GetGlobalVector(string name) => GetGlobalVector(PropertyToID(name));
     }
 
     public class Texture : Object { }
 
-    public enum RenderTextureFormat { ARGB32 = 0, Default = 7, R8 = 16 }
+    public enum RenderTextureFormat { Default = 7, R8 = 16 }
 
     public class RenderTexture : Texture
     {
@@ -122,18 +112,16 @@ namespace UnityEngine
         public Vector2 GetTextureOffset(string name) => _offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
     }
 
-    public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
+    public enum MeshTopology { Triangles = 0 }
 
     public sealed class Mesh : Object
     {
         Dictionary<int, int[]> _indices = new Dictionary<int, int[]>();
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
-        public int[] triangles { get => GetIndices(0); set => SetIndices(value, MeshTopology.Triangles, 0); }
         public Bounds bounds { get; set; }
 
         public void SetIndices(int[] indices, MeshTopology topology, int submesh) => _indices[submesh] = (int[])indices.Clone();
-        public int[] GetIndices(int submesh) => _indices.TryGetValue(submesh, out var i) ? (int[])i.Clone() : new int[0];
 
         public void Clear()
         {
@@ -212,29 +200,22 @@ namespace UnityEngine
         public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 
-    public class Collider2D : Behaviour
-    {
-        public bool isTrigger { get; set; }
-    }
+    public class Collider2D : Behaviour { }
 
     public sealed class BoxCollider2D : Collider2D { }
 
-    public sealed class CircleCollider2D : Collider2D
-    {
-        public float radius { get; set; } = 0.5f;
-    }
+    public sealed class CircleCollider2D : Collider2D { }
 
     public sealed class PolygonCollider2D : Collider2D
     {
         public Vector2[] points { get; set; } = new Vector2[0];
     }
 
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+    public enum RigidbodyType2D { Kinematic = 1 }
 
     public sealed class Rigidbody2D : Component
     {
         public RigidbodyType2D bodyType { get; set; }
-        public Vector2 velocity { get; set; }
     }
 }
 
@@ -258,7 +239,5 @@ namespace UnityEngine.Video
     public class VideoPlayer : Behaviour
     {
         public VideoClip clip { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
     }
 }

@@ -34,13 +34,9 @@ namespace UnityEngine
         static string Get(string key, char kind) => _values.TryGetValue(key, out var v) && v[0] == kind ? v.Substring(2) : null;
 
         public static void SetInt(string key, int value) => Set(key, "i:" + value.ToString(Inv));
-        public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString("R", Inv));
         public static void SetString(string key, string value) => Set(key, "s:" + value);
         public static int GetInt(string key, int defaultValue = 0) => Get(key, 'i') is string s ? int.Parse(s, Inv) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, 'f') is string s ? float.Parse(s, Inv) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
-        public static bool HasKey(string key) => _values.ContainsKey(key);
-        public static void DeleteKey(string key) { _values.Remove(key); Save(); }
         public static void DeleteAll() { _values.Clear(); Save(); }
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => _lp; set { _lp = value; Changed(); } }
         public Quaternion localRotation { get => _lr; set { _lr = value; Changed(); } }
         public Vector3 localScale { get => _ls; set { _ls = value; Changed(); } }
-        public Vector3 localEulerAngles { get => _lr.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 position
         {
             get => _parent == null ? _lp : _parent.localToWorldMatrix.MultiplyPoint(_lp);
@@ -40,12 +39,10 @@ namespace UnityEngine
             get { var m = Matrix4x4.TRS(_lp, _lr, _ls); return _parent == null ? m : _parent.localToWorldMatrix * m; }
         }
         public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
-        public Vector3 TransformPoint(Vector3 position) => localToWorldMatrix.MultiplyPoint(position);
         public Vector3 InverseTransformPoint(Vector3 position) => worldToLocalMatrix.MultiplyPoint(position);
 
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        public Vector3 forward => rotation * Vector3.forward;
 
         public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
             position += relativeTo == Space.Self ? rotation * translation : translation;

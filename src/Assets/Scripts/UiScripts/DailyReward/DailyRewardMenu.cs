@@ -43,8 +43,6 @@ public class DailyRewardMenu : MonoBehaviour
         DayAwardData dayData = _manager.AwardDatas[day - 1];
         AwardData awardData = dayData.Awards[Random.Range(0, dayData.Awards.Length)];
         _award = new DailyRewardLoot(dayData, GamePopup, _manager).GenerateAward(awardData);
-        for (int i = 0; i < Days.Length; i++)
-            Days[i].DisableButton();
 
         switch (_award.ItemType)
         {
