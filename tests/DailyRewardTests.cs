@@ -1,4 +1,5 @@
 // issue 7: the daily reward
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -135,7 +136,11 @@ public class DailyRewardTests : TestWorld
         man.PaymentAvatarMultiplier = man.BadAvatarsAdditive = 1e6f;
         man.GoodPerformanceAvatarAdditive = 1000;
         Random.InitState(1);
-        var c = (AvatarAwardContent)new DailyRewardLoot(man.AwardDatas[0], menu.GamePopup, man).GenerateAward(Award(Avatar));
+        var data = man.AwardDatas[0].Awards[2];
+        var loot = new DailyRewardLoot(man.AwardDatas[0], menu.GamePopup, man);
+        var c = (AvatarAwardContent)loot.GenerateAward(data);
+        loot.GenerateAward(data);
+        Assert.Equal(new[] { 1f, 1e-3f }, data.AvatarData.Select(a => a.weight));
         c.Claim();
         Assert.Equal(avatar, c.AvatarIndex);
         Assert.Equal(avatar == 3 ? 4 : bad, SaveData.BadDailyRewardRemainingCounter);

@@ -21,7 +21,7 @@ public class AvatarAwardContent : AwardContent
         else if (VideoRewardType == DailyRewardItem.Coin)
             m_VideoCount = (int)(dayData.Awards.Where(p => p.ItemType == DailyRewardItem.Coin).Min(p => p.Min) / 100f * gamePopUp.GetCoinCost());
 
-        var availableAvatars = (AvatarData[])awardData.AvatarData.Clone();
+        var availableAvatars = awardData.AvatarData.Select(p => new AvatarData { avatarIndex = p.avatarIndex, fancy = p.fancy, weight = p.weight }).ToArray();
 
         if (SaveData.InAppPurchaseForDailyReward)
         {
