@@ -235,6 +235,22 @@ public class OnlineTests : TestWorld, IClassFixture<Servers>
         Assert.Equal("Ali", Ask<PlayerData>((y, n) => Login("u" + _id, "pw", y, n)).userInfo.name);
         Assert.Equal("Sara", Ask<PlayerData>((y, n) => Login("s" + _id, "pw2", y, n, true)).userInfo.name);
         Fails<PlayerData>((y, n) => Login("s" + _id, "bad", y, n));
+        _service.routes[_service.routes.FindIndex(r => r.name == "fetch_user_info")] = new Route { name = "fetch_user_info", path = "none" };
+        Fails<PlayerData>((y, n) => Login("u" + _id, "pw", y, n));
+    }
+
+    [Fact]
+    public void CallsWithoutTheOptionalCallbacksRunThrough()
+    {
+        var err = Console.Error; var log = new System.IO.StringWriter(); Console.SetError(log); Host.Verbose = true;
+        RegisterAsGuest("o" + _id);
+        Guest(_id);
+        RegisterToLeague("1"); GetLeaderBoard("1"); GetLeaderBoardPlayers("1");
+        Wait(() => log.ToString().Contains("Exception"), 2);
+        Ask<Devision>((y, n) => GetMyDivision("1", y, n));
+        Assert.True(_fail == null && Ask<bool>((y, n) => ExistGuest("o" + _id, y, n)));
+        Host.Verbose = false; Console.SetError(err);
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     [Fact]

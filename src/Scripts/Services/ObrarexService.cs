@@ -382,7 +382,7 @@ public class ObrarexService : MonoBehaviour
                     {
                         isLogin = true;
                         onSuccess(player);
-                    });
+                    }, OnFaild);
                 }
             }
             else
@@ -486,11 +486,11 @@ public class ObrarexService : MonoBehaviour
             {
                 var Jobj = JSONNode.Parse(response);
                 var registered = Jobj["registered"].AsBool;
-                onSuccess(registered);
+                onSuccess?.Invoke(registered);
             }
             else
             {
-                OnFaild.Invoke(response);
+                OnFaild?.Invoke(response);
             }
 
         }, OnFaild);
@@ -695,7 +695,7 @@ public class ObrarexService : MonoBehaviour
             GetLeaderBoardPlayers(leaderBoard_id, offset, limit, players =>
             {
                 LeaderBoard leaderBoard = new LeaderBoard(info, players);
-                onSuccess(leaderBoard);
+                onSuccess?.Invoke(leaderBoard);
             }, OnFaild);
 
         }, OnFaild);
@@ -720,7 +720,7 @@ public class ObrarexService : MonoBehaviour
                 {
                     players.Add(new ObrarexService.PlayerData(playersJson[i]));
                 }
-                onSuccess(players.ToArray());
+                onSuccess?.Invoke(players.ToArray());
             }
             else
             {
@@ -794,7 +794,7 @@ public class ObrarexService : MonoBehaviour
             if (ResponseIsSuccess(response))
             {
                 bool registered = JSONNode.Parse(response)["registered"].AsBool;
-                onSuccess(registered);
+                onSuccess?.Invoke(registered);
             }
             else
             {
