@@ -171,10 +171,10 @@ public class MenuTests : TestWorld
 			&& ui.DescImage.Single(d => d.gameObject.activeSelf).name == "MoveSpeed1");
 		ui.BuySelected();
 		Assert.True(ui.Coins.text == "1500" && !ui.BuyButton.Interactable && !SaveData.FirstSkill && ui.Buttons[0].color.a == 1 && ui.Buttons[1].color.a == 0.25f);
-		Assert.Equal("Magnet ShieldX2 SlowTorch", Signs());
+		Assert.Equal("Magnet ShieldX2", Signs());
 		Buy("ShieldX2");
 		Assert.True(SaveData.FirstSkill && !SaveData.FirstSkillBranch && !Part("MoveSpeed1", "Outline").enabled);
-		Assert.Equal("Magnet LifeSaverPlus KillHazard SlowTorch", Signs());
+		Assert.Equal("Magnet KillHazard", Signs());
 		Buy("KillHazard");
 		Assert.True(SaveData.FirstSkillBranch && SaveData.Coins == 0 && Signs() == "");
 	}

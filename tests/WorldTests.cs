@@ -136,7 +136,7 @@ public class WorldTests : TestWorld
 		Assert.Contains(water.GetComponent<Renderer>().material.mainTexture, tex);
 		th.ChooseRandomThunder();
 		Assert.Same(th.ThunderSprites[0], th.GetComponent<SpriteRenderer>().sprite);
-		Assert.Equal(50, rot.transform.eulerAngles.z, 2);
+		Assert.Equal(1, rot.transform.eulerAngles.z, 2);
 		Assert.Equal(1, move.transform.position.x, 3);
 		float k = Mathf.Sin(Time.time) * 0.5f + 0.5f;
 		Assert.Equal(-5 + 10 * k, train.transform.position.x, 3);

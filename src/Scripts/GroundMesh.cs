@@ -128,7 +128,7 @@ public class GroundMesh : ScriptBase
       vertices[i * 2 + 1] = p;
       uvs[i * 2 + 1] = new Vector2(n * StripUvScale, 0.05f);
 
-      p += add * StripWidth + add * StripOffset;
+      p += add * StripWidth;
       vertices[i * 2] = new Vector3(p.x, p.y, -0.1f);
       uvs[i * 2] = new Vector2(n * StripUvScale, 0.9f);
     }

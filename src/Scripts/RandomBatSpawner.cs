@@ -72,6 +72,7 @@ public class RandomBatSpawner : MonoBehaviour
             Gizmos.DrawLine(CurveStartA.position, CurveStartB.position);
             Gizmos.color = Color.red;
             Gizmos.DrawLine(CurveEndA.position, CurveEndB.position);
+            if (!LineStartA || !LineStartB || !LineEndA || !LineEndB) return;
             Gizmos.color = Color.yellow;
             Gizmos.DrawLine(LineEndA.position, LineEndB.position);
             Gizmos.color = Color.magenta;

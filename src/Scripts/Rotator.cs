@@ -21,7 +21,7 @@ public class Rotator : ScriptBase
         }
         else
         {
-            transform.Rotate(Axis, Angle * Time.timeScale, Space);
+            transform.Rotate(Axis, Angle * Time.deltaTime, Space);
         }
     }
 }

@@ -228,7 +228,7 @@ public class MainMenu : MonoBehaviour
         else
         {
             ShopButton.Interactable = true;
-            bool isNotificationActive = Shop.GetCoins() > LowestBuyableSkill();
+            bool isNotificationActive = Shop.GetCoins() >= LowestBuyableSkill();
             ShopNotification.SetActive(isNotificationActive);
             ShopNotification2.SetActive(isNotificationActive);
         }

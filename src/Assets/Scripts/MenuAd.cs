@@ -48,7 +48,7 @@ public class MenuAd : MonoBehaviour
         {
             adTimeRemain -= Time.deltaTime;
             var time = TimeSpan.FromSeconds(adTimeRemain);
-            TimerText.text = string.Format("{0}:{1}", time.Minutes, time.Seconds);
+            TimerText.text = string.Format("{0}:{1:00}", time.Minutes, time.Seconds);
             if (adTimeRemain <= 0)
             {
                 makeClickable(true);

@@ -76,7 +76,7 @@ public class SkillTreeUI : MonoBehaviour {
 				}
 				var childSkills = _currentSkill.GetChildSkills();
 				for(int i=0; i<childSkills.Length; i++) {
-					if(childSkills[i].IsBuyable()) {
+					if(childSkills[i].IsBuyable() && CheckSkillMissionAvailable(childSkills[i].Name)) {
 						FindSkillButton(childSkills[i].Name).Find("Sign").GetComponent<Image>().enabled = true;
 					}
 				}

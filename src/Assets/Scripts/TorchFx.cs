@@ -35,6 +35,12 @@ public class TorchFx : ScriptBase {
 		MaskCam.enabled = OutlineCam.enabled = true;
 	}
 
+	void OnDestroy() {
+		Destroy(_maskTex);
+		Destroy(_outlineTex);
+		Destroy(_mat);
+	}
+
 	void OnRenderImage (RenderTexture src, RenderTexture dest) {
         Graphics.Blit(src, dest, _mat);
 	}
