@@ -578,6 +578,7 @@ public class ObrarexService : MonoBehaviour
             return;
         }
 
+        string oldValue = playerData.GetString(key);
         float newValue = playerData.Getfloat(key) + value;
         playerData.progress.UpdateField(key, newValue.ToString());
         var data = new RequestData();
@@ -586,6 +587,11 @@ public class ObrarexService : MonoBehaviour
         data.AddParameter("key", key);
         data.AddParameter("value", value);
         data.AddParameter("op", "inc");
+        System.Action<string> revert = error =>
+        {
+            playerData.progress.UpdateField(key, oldValue);
+            OnFaild?.Invoke(error);
+        };
         WebService.Send(Instance.GetRoutePath("update_fields"), data, (response) =>
         {
             if (ResponseIsSuccess(response))
@@ -595,9 +601,9 @@ public class ObrarexService : MonoBehaviour
             }
             else
             {
-                OnFaild?.Invoke(response);
+                revert(response);
             }
-        }, OnFaild);
+        }, revert);
     }
 
     public static void Dec_Value(string key, int value, string league_id, System.Action<string> onSuccess = null, System.Action<string> OnFaild = null)
@@ -612,6 +618,7 @@ public class ObrarexService : MonoBehaviour
             onSuccess?.Invoke("success USe Cach");
             return;
         }
+        string oldValue = playerData.GetString(key);
         float newValue = playerData.Getfloat(key) - value;
         playerData.progress.UpdateField(key, newValue.ToString());
 
@@ -621,6 +628,11 @@ public class ObrarexService : MonoBehaviour
         data.AddParameter("key", key);
         data.AddParameter("value", value);
         data.AddParameter("op", "dec");
+        System.Action<string> revert = error =>
+        {
+            playerData.progress.UpdateField(key, oldValue);
+            OnFaild?.Invoke(error);
+        };
         WebService.Send(Instance.GetRoutePath("update_fields"), data, (response) =>
         {
             if (ResponseIsSuccess(response))
@@ -631,9 +643,9 @@ public class ObrarexService : MonoBehaviour
             }
             else
             {
-                OnFaild?.Invoke(response);
+                revert(response);
             }
-        }, OnFaild);
+        }, revert);
     }
 
     public static void Set_Value(string key, string value, string league_id, System.Action<string> onSuccess = null, System.Action<string> OnFaild = null)
@@ -643,7 +655,13 @@ public class ObrarexService : MonoBehaviour
             onSuccess?.Invoke("success");
             return;
         }
+        string oldValue = playerData.GetString(key);
         playerData.progress.UpdateField(key, value);
+        System.Action<string> revert = error =>
+        {
+            playerData.progress.UpdateField(key, oldValue);
+            OnFaild?.Invoke(error);
+        };
         var data = new RequestData();
         data.AddParameter("game_id", GetGameId());
         data.AddParameter("league_id", league_id);
@@ -661,10 +679,10 @@ public class ObrarexService : MonoBehaviour
             }
             else
             {
-                OnFaild?.Invoke(response);
+                revert(response);
 
             }
-        }, OnFaild);
+        }, revert);
     }
 
     public static void ChangePlayerInfo(string field, string value, System.Action<PlayerData> onSuccess, System.Action<string> OnFaild = null)
