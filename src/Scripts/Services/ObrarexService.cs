@@ -564,6 +564,17 @@ public class ObrarexService : MonoBehaviour
         }, OnFaild);
     }
 
+    // puts the cached field back when the server does not take its change
+    static System.Action<string> RevertOnFail(string key, System.Action<string> OnFaild)
+    {
+        string oldValue = playerData.GetString(key);
+        return error =>
+        {
+            playerData.progress.UpdateField(key, oldValue);
+            OnFaild?.Invoke(error);
+        };
+    }
+
     public static void Inc_Value(string key, int value, string league_id, System.Action<string> onSuccess = null, System.Action<string> OnFaild = null)
     {
         if (!playerData.progress.IsNumber(key))
@@ -578,7 +589,7 @@ public class ObrarexService : MonoBehaviour
             return;
         }
 
-        string oldValue = playerData.GetString(key);
+        var revert = RevertOnFail(key, OnFaild);
         float newValue = playerData.Getfloat(key) + value;
         playerData.progress.UpdateField(key, newValue.ToString());
         var data = new RequestData();
@@ -587,11 +598,6 @@ public class ObrarexService : MonoBehaviour
         data.AddParameter("key", key);
         data.AddParameter("value", value);
         data.AddParameter("op", "inc");
-        System.Action<string> revert = error =>
-        {
-            playerData.progress.UpdateField(key, oldValue);
-            OnFaild?.Invoke(error);
-        };
         WebService.Send(Instance.GetRoutePath("update_fields"), data, (response) =>
         {
             if (ResponseIsSuccess(response))
@@ -618,7 +624,7 @@ public class ObrarexService : MonoBehaviour
             onSuccess?.Invoke("success USe Cach");
             return;
         }
-        string oldValue = playerData.GetString(key);
+        var revert = RevertOnFail(key, OnFaild);
         float newValue = playerData.Getfloat(key) - value;
         playerData.progress.UpdateField(key, newValue.ToString());
 
@@ -628,11 +634,6 @@ public class ObrarexService : MonoBehaviour
         data.AddParameter("key", key);
         data.AddParameter("value", value);
         data.AddParameter("op", "dec");
-        System.Action<string> revert = error =>
-        {
-            playerData.progress.UpdateField(key, oldValue);
-            OnFaild?.Invoke(error);
-        };
         WebService.Send(Instance.GetRoutePath("update_fields"), data, (response) =>
         {
             if (ResponseIsSuccess(response))
@@ -655,13 +656,8 @@ public class ObrarexService : MonoBehaviour
             onSuccess?.Invoke("success");
             return;
         }
-        string oldValue = playerData.GetString(key);
+        var revert = RevertOnFail(key, OnFaild);
         playerData.progress.UpdateField(key, value);
-        System.Action<string> revert = error =>
-        {
-            playerData.progress.UpdateField(key, oldValue);
-            OnFaild?.Invoke(error);
-        };
         var data = new RequestData();
         data.AddParameter("game_id", GetGameId());
         data.AddParameter("league_id", league_id);
